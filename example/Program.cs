@@ -47,7 +47,8 @@ while (!Engine.HasQuit && (line = Console.ReadLine()) != null)
 }
 
 /// <summary>
-/// SendMessage to the active object of that name, as a button's click, an Android message or a collision does.
+/// Sends the message to each component of the active object of that name, as a button's click, an Android
+/// message or a collision does, and says so where none has that method.
 /// </summary>
 static void Send(string name, string message, object argument)
 {
@@ -56,13 +57,9 @@ static void Send(string name, string message, object argument)
     {
         Console.WriteLine("no active object " + name);
     }
-    else if (!target.components.Any(c => c.GetType().GetMethod(message, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic) != null))
+    else if (!target.components.ToList().Select(c => GameObject.Invoke(c, message, argument)).ToList().Contains(true))
     {
         Console.WriteLine(name + " has no " + message);
-    }
-    else
-    {
-        target.SendMessage(message, argument);
     }
 }
 
