@@ -82,8 +82,9 @@ public class AdPopManager : MonoBehaviour
         CurrentScore.text = PlayerPrefs.GetInt("current", 0) + "";
         StartCoroutine(Anim(HomeRectTransfrom, 0));
         // The panel pops 0.2 s after Home. The game is paused only at the end, because
-        // WaitForSeconds uses scaled time and would never finish at zero.
-        StartCoroutine(Anim(TvRectTransfrom, 0.2f, () => { Time.timeScale = 0; }));
+        // WaitForSeconds uses scaled time and would never finish at zero, and only if the
+        // popup is still up: a click may have closed it while it popped.
+        StartCoroutine(Anim(TvRectTransfrom, 0.2f, () => { if (gameObject.activeInHierarchy) Time.timeScale = 0; }));
     }
     /// <summary>
     /// Takes the interval plus about 0.6 s: 0.3 s to 1.2, 0.2 s to 0.8, 0.1 s to 1.

@@ -119,8 +119,8 @@ public class GM : MonoBehaviour
     private float EndPoint = 0;
 
     // 도전과제들
-    private List<AchievementInfo> AchievementPlayList;
-    private List<AchievementInfo> AchievementPointList;
+    private List<AchievementInfo> AchievementPlayList = new List<AchievementInfo>();
+    private List<AchievementInfo> AchievementPointList = new List<AchievementInfo>();
 
     // 시작!
     void Start()
@@ -131,8 +131,8 @@ public class GM : MonoBehaviour
         // symmetric.
         EndPoint = Screen.width / 2f - Screen.width / 8f;
         EndPoint = Camera.main.ScreenToWorldPoint(new Vector3(EndPoint, 0)).x;
-        // Achievement lists are built only when the native manager object exists; Ready and
-        // WallReverse index these lists, so they are null without it.
+        // Achievement lists are filled only when the native manager object exists; Ready and
+        // WallReverse walk these lists, so they stay empty without it.
         var NativeObj = GameObject.Find("_NativeManager");
         if (NativeObj != null)
         {
@@ -196,9 +196,9 @@ public class GM : MonoBehaviour
         Debug.Log("OnApplicationPause-" + pauseStatus);
         if (pauseStatus)
         {
-            // Going to the background shows the resume popup unless another popup is already up.
-            // Time is frozen either way.
-            if (!IsShow(AdPop) && !IsShow(FinishPop))
+            // Going to the background shows the resume popup once it is loaded, unless another
+            // popup is already up. Time is frozen either way.
+            if (ResumePop != null && !IsShow(AdPop) && !IsShow(FinishPop))
             {
                 ResumePop.SetActive(true);
             }
@@ -359,7 +359,7 @@ public class GM : MonoBehaviour
     void Update()
     {
         // Esc버튼 눌렀을 때 Resume팝업, Retry 팝업이 없는 경우에만
-        if (Input.GetKeyDown(KeyCode.Escape) && !IsShow(AdPop) && !IsShow(ResumePop))
+        if (Input.GetKeyDown(KeyCode.Escape) && FinishPop != null && !IsShow(AdPop) && !IsShow(ResumePop))
         {
             Time.timeScale = 0;
             FinishPop.SetActive(true);

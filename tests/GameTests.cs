@@ -80,6 +80,11 @@ public class GameTests
         Engine.Run(0.25f);
         Assert.False(wall.activeSelf);
         Until(() => ActiveWall() != null);
+
+        // Without the native manager the walls go on all the same.
+        gm = GameScene.Build();
+        GameObject.Find("_NativeManager").SetActive(false);
+        Until(() => gm.Counter.text == "2");
     }
 
     [Fact]
@@ -116,6 +121,14 @@ public class GameTests
         Assert.False(Find("RetryPopup").activeSelf);
         Assert.Equal("READY", gm.Counter.text);
         Until(() => PlayerPrefs.GetInt("play_cnt") == 2);
+
+        // Retry while the popup still pops: the new game doesn't freeze.
+        gm.Die();
+        Until(() => Find("RetryPopup").activeSelf);
+        Engine.Run(0.3f);
+        Find("RetryPopup").SendMessage("RetryClick");
+        Engine.Run(1f);
+        Assert.Equal(1, Time.timeScale);
 
         DieAndWaitForPopup();
         Find("RetryPopup").SendMessage("AdClick");
