@@ -170,16 +170,15 @@ public class GM : MonoBehaviour
     private void NextColor()
     {
         // Cycles through the five colours, wrapping from the last index back to 0.
-        int colorIndex = ++CurrentColorIndex;
-        if (colorIndex > BgColors.Length - 1)
+        CurrentColorIndex++;
+        if (CurrentColorIndex > BgColors.Length - 1)
         {
-            colorIndex = 0;
             CurrentColorIndex = 0;
         }
         TweenFactory.Tween(
             BackgroundRenderer.name,
             BackgroundRenderer.color, // 시작 색상
-            BgColors[colorIndex], // 끝 색상 (Bg
+            BgColors[CurrentColorIndex], // 끝 색상 (Bg
             1.5f,
             TweenScaleFunctions.SineEaseIn,
             (t) =>
