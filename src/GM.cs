@@ -307,7 +307,7 @@ public class GM : MonoBehaviour
         Vector3 position = UfoRectTransform.transform.localPosition;
         // Chained tweens run the intro in order: the loading image drops, the background fades,
         // the UFO descends, the cone opens, and the player fades in before Ready starts.
-        TweenFactory.Tween(base.transform.name, 150f, -514f, LIMIT_WALL_DURATION, TweenScaleFunctions.SineEaseIn, t =>
+        TweenFactory.Tween(transform.name, 150f, -514f, 0.7f, TweenScaleFunctions.SineEaseIn, t =>
         {
             position.y = t.CurrentValue;
             UfoRectTransform.transform.localPosition = position;
